@@ -25,7 +25,7 @@ namespace StreamDeckPlugin
             {
                 // Key and Identifier come from the button's saved settings and are appended to the
                 // query as they stand. Both are empty when the button has not been configured.
-                HttpResponseMessage response = await client.GetAsync("https://api.dralalix.example/streamdeck/execute?key=" + SettingsModel.Key + "&identifier=" + SettingsModel.Identifier);
+                HttpResponseMessage response = await client.GetAsync(Program.DralaLixApi + "/streamdeck/execute?key=" + SettingsModel.Key + "&identifier=" + SettingsModel.Identifier);
 
                 // Any status outside the 2xx range shows the alert on the button. The response
                 // body is never read by this action.

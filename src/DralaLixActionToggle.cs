@@ -23,7 +23,7 @@ namespace StreamDeckPlugin
         {
             using (HttpClient client = new HttpClient())
             {
-                HttpResponseMessage response = await client.GetAsync("https://api.dralalix.example/streamdeck/toggle?key=" + SettingsModel.Key);
+                HttpResponseMessage response = await client.GetAsync(Program.DralaLixApi + "/streamdeck/toggle?key=" + SettingsModel.Key);
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -64,7 +64,7 @@ namespace StreamDeckPlugin
             {
                 // This only reads the status, so a button appearing on the device never flips the
                 // automation.
-                HttpResponseMessage response = await client.GetAsync("https://api.dralalix.example/streamdeck/status?key=" + SettingsModel.Key);
+                HttpResponseMessage response = await client.GetAsync(Program.DralaLixApi + "/streamdeck/status?key=" + SettingsModel.Key);
 
                 if (response.IsSuccessStatusCode)
                 {

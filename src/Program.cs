@@ -8,6 +8,8 @@ namespace StreamDeckPlugin
 {
     class Program
     {
+        public static readonly string DralaLixApi = Environment.GetEnvironmentVariable("DRALALIX_API") ?? "https://api.dralalix.example";
+
         static async Task Main(string[] args)
         {
             using (var config = ConfigurationBuilder.BuildDefaultConfiguration(args))
