@@ -17,8 +17,9 @@ check start '' </dev/null
 check toggle "$(event willAppear toggle a '{"Key":"t"}'; event keyUp toggle a
     event willAppear toggle b '{"Key":"t"}'; event willAppear toggle c '{"Key":"u"}'; echo '{"action":"io.dralalix.toggle"}'
     event keyUp toggle a)" <<< "$(state a 0; show Ok a; state a 1; state b 1; state c 0; show Ok a; state a 0)"
-check execute "$(event willAppear executeapplet x '{"Key":"e","Identifier":"i"}'; event keyUp executeapplet x
-    event willAppear executeapplet y; event keyUp executeapplet y; event willAppear toggle a)" <<< "$(show Ok x; show Alert y; show Alert a)"
+check execute "$(event willAppear executeapplet x; event keyUp executeapplet x
+    event willAppear toggle a; event didReceiveSettings executeapplet x '{"Key":"e","Identifier":"i"}'
+    event keyUp executeapplet x)" <<< "$(show Alert x; show Alert a; show Ok x)"
 kill $service
 echo "$pass passed, $fail failed"
 [ $fail = 0 ]
